@@ -106,7 +106,6 @@ public class KSlLprcoTests : IDisposable
 		Assert.Equal(1, kslLprco.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
 		Assert.Equal(new object[] { "SELECT 1" }, dataOut);
 		Assert.Equal("", error);
-		error = null;
 		Assert.Equal(2, kslLprco.LocalQuery(new object[] { "SELECT 2", 3 }, out dataOut, out error));
 		Assert.Equal(new object[] { "SELECT 2", 3 }, dataOut);
 		Assert.Equal("", error);
