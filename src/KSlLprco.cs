@@ -19,9 +19,10 @@ namespace KSlLprcoBD
     public class KSlLprco : IKSlLprco, IAppServer, IDisposable
     {
         /// <summary>
-        /// On CommunicationException or TimeoutException it rebuilds the channel, logs in again
-        /// with the last login data and retries once. A failure during the retry is not caught here
-        /// and reaches the caller as is.
+        /// On CommunicationException it rebuilds the channel, logs in again with the last login
+        /// data and retries once. A failure during the retry is not caught here and reaches the
+        /// caller as is. On TimeoutException it rebuilds the channel and logs in again, but does
+        /// not send the delta again, since the server may have applied it already.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -61,17 +62,9 @@ namespace KSlLprcoBD
                     return lObj_Result;
                 }
             }
-            catch (TimeoutException) {
+            catch (TimeoutException exs) {
                 InicializaServer();
-                lObj_Result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (lObj_Result == null)
-                {
-                    return DBNull.Value;
-                }
-                else
-                {
-                    return lObj_Result;
-                }
+                throw new COMException(exs.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -549,14 +542,12 @@ namespace KSlLprcoBD
                 pDataOUT = lFv_DataOUT;
                 return result;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
+                // The server may have run the statement before the timeout, so it is not sent
+                // again: the channel is rebuilt, the login replayed and the timeout reported.
                 InicializaServer();
-                object[] lFv_DataIN = (object[])pDataIN;
-                object[] lFv_DataOUT;
-                var result = com.EjecutarSQL(lFv_DataIN, out lFv_DataOUT, out pStError);
-                pDataOUT = lFv_DataOUT;
-                return result;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

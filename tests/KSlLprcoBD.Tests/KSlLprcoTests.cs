@@ -168,14 +168,20 @@ public class KSlLprcoTests : IDisposable
 	{
 		Login();
 		Reiniciar(Usuarios);
-		Assert.Equal(1, kslLprco.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
-		Reiniciar(Usuarios);
 		object parametros = 5;
 		Assert.Equal("SELECT", kslLprco.AS_GetRecords("P", -1, out cuenta, 0, "SELECT", ref parametros, ref ownerData));
+		// Under Mono the lost channel times out: the statement and the delta, which the server may
+		// have applied, are not sent again, but the next call runs on the new session.
 		Reiniciar(Usuarios);
+		var ex = Assert.Throws<COMException>(() => kslLprco.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
+		Assert.Equal("System.TimeoutException  " + Inactividad, ex.Message);
+		Assert.Equal(1, kslLprco.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
+		Reiniciar(Usuarios);
+		ex = Assert.Throws<COMException>(() => kslLprco.AS_ApplyUpdates("P", new byte[] { 1 }, -1, out cuenta, ref ownerData));
+		Assert.Equal("System.TimeoutException" + Inactividad, ex.Message);
 		Assert.Equal(new byte[] { 1 }, kslLprco.AS_ApplyUpdates("P", new byte[] { 1 }, -1, out cuenta, ref ownerData));
 		Reiniciar(Usuarios);
-		var ex = Assert.Throws<COMException>(() => kslLprco.Generic(new object[] { "x" }, out dataOut));
+		ex = Assert.Throws<COMException>(() => kslLprco.Generic(new object[] { "x" }, out dataOut));
 		Assert.Matches("^System\\.(TimeoutException|ServiceModel\\..*Exception)" + Inactividad + "$", ex.Message);
 		Reiniciar(Usuarios);
 		Assert.Throws<COMException>(() => kslLprco.AS_Execute("P", "DELETE", ref parametros, ref ownerData));
