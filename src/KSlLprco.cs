@@ -274,7 +274,7 @@ namespace KSlLprcoBD
         }
         /// <summary>
         /// This field is assigned only by Set_Appserver and replaced on every reconnect. The
-        /// previous channel is not closed when it is replaced.
+        /// previous channel is aborted when it is replaced.
         /// </summary>
         private ServiceReference.IKSlLprcoWCF com;
         private object g_data_in;
@@ -316,7 +316,12 @@ namespace KSlLprcoBD
 
             // The channel is built through KactusDiscovery.ServiceWrapper from the two values;
             // nothing is called on the service at this point.
+            var lCom_Anterior = com;
             com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKSlLprcoWCF>(valueA,valueB).Channel;
+            if (lCom_Anterior != null)
+            {
+                ((IClientChannel)lCom_Anterior).Abort();
+            }
         }
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
         {
