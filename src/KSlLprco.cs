@@ -342,18 +342,18 @@ namespace KSlLprcoBD
             }
             catch (CommunicationException ex)
             {
-                // On a transport failure this returns 0 with the message in p_txtError instead of
-                // throwing. InicializaServer treats only 1 as a failure, so a login that hits a
-                // transport error lets the retry go ahead.
+                // On a transport failure this returns 1, a failed login, with the message in
+                // p_txtError instead of throwing, so InicializaServer does not let the retry go
+                // ahead without a session.
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
