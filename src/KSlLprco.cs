@@ -27,7 +27,6 @@ namespace KSlLprcoBD
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
             object lObj_Result;
-            Exception exception;
             try
             {
                 lObj_Result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -68,9 +67,8 @@ namespace KSlLprcoBD
             }
             catch (Exception ex)
             {
-                exception = ex;
                 // The type name is joined to the message with no separator.
-                throw new COMException(exception.GetType().FullName + exception.Message);
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData)
@@ -129,8 +127,7 @@ namespace KSlLprcoBD
             }
             catch (Exception ex)
             {
-                var exception = ex;
-                throw new COMException(exception.GetType().FullName + exception.Message);
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
         public object AS_DataRequest(string ProviderName, object Data)
@@ -167,8 +164,7 @@ namespace KSlLprcoBD
             }
             catch (Exception ex)
             {
-                var exception = ex;
-                throw new COMException(exception.GetType().FullName + exception.Message);
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
         public object AS_GetProviderNames()
@@ -192,8 +188,7 @@ namespace KSlLprcoBD
             }
             catch (Exception ex)
             {
-                var exception = ex;
-                throw new COMException(exception.GetType().FullName + exception.Message);
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
         public object AS_GetParams(string ProviderName, ref object OwnerData)
@@ -217,8 +212,7 @@ namespace KSlLprcoBD
             }
             catch (Exception ex)
             {
-                var exception = ex;
-                throw new COMException(exception.GetType().FullName + exception.Message);
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
         public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData)
@@ -242,8 +236,7 @@ namespace KSlLprcoBD
             }
             catch (Exception ex)
             {
-                var exception = ex;
-                throw new COMException(exception.GetType().FullName + exception.Message);
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
         public void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData)
@@ -268,8 +261,7 @@ namespace KSlLprcoBD
             }
             catch (Exception ex)
             {
-                var exception = ex;
-                throw new COMException(exception.GetType().FullName + exception.Message);
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
         /// <summary>
@@ -476,8 +468,7 @@ namespace KSlLprcoBD
             try
             {
                 object[] lFv_DataIN = (object[])pDataIN;
-                var result = com.GenerarRMT(lFv_DataIN);
-                return result;
+                return com.GenerarRMT(lFv_DataIN);
             }
             catch (FaultException ex)
             {
