@@ -63,7 +63,7 @@ namespace KSlLprcoBD
             }
             catch (TimeoutException exs) {
                 InicializaServer();
-                throw new COMException(exs.GetType().FullName + Message);
+                throw new COMException(exs.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -160,7 +160,7 @@ namespace KSlLprcoBD
             }
             catch (TimeoutException exs)
             {
-                throw new COMException(exs.GetType().FullName + Message);
+                throw new COMException(exs.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -184,7 +184,7 @@ namespace KSlLprcoBD
             }
             catch (TimeoutException exs)
             {
-                throw new COMException(exs.GetType().FullName + Message);
+                throw new COMException(exs.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -208,7 +208,7 @@ namespace KSlLprcoBD
             }
             catch (TimeoutException exs)
             {
-                throw new COMException(exs.GetType().FullName + Message);
+                throw new COMException(exs.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -232,7 +232,7 @@ namespace KSlLprcoBD
             }
             catch (TimeoutException exs)
             {
-                throw new COMException(exs.GetType().FullName + Message);
+                throw new COMException(exs.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -257,7 +257,7 @@ namespace KSlLprcoBD
             }
             catch (TimeoutException exs)
             {
-                throw new COMException(exs.GetType().FullName + Message);
+                throw new COMException(exs.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -276,7 +276,7 @@ namespace KSlLprcoBD
         /// Shown to the caller after a timeout or a lost connection in methods that do not retry.
         /// The text asks the user to sign in again.
         /// </summary>
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string MensajeInactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         public KSlLprco()
         {
@@ -378,11 +378,11 @@ namespace KSlLprcoBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -401,11 +401,11 @@ namespace KSlLprcoBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -424,11 +424,11 @@ namespace KSlLprcoBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -452,11 +452,11 @@ namespace KSlLprcoBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -476,11 +476,11 @@ namespace KSlLprcoBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -500,11 +500,11 @@ namespace KSlLprcoBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -543,7 +543,7 @@ namespace KSlLprcoBD
                 // The server may have run the statement before the timeout, so it is not sent
                 // again: the channel is rebuilt, the login replayed and the timeout reported.
                 InicializaServer();
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -566,11 +566,11 @@ namespace KSlLprcoBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
