@@ -84,9 +84,7 @@ namespace KSlLprcoBD
                 Params = "";
             }
             object[] lObj_Params;
-            // The DBNull test is always true at this point, since DBNull was already replaced
-            // above.
-            if (Params is object[] && (!(Params is DBNull)))
+            if (Params is object[])
             {
                 lObj_Params = (object[])Params;
             }
