@@ -552,9 +552,9 @@ namespace KSlLprcoBD
         {
             try
             {
-                object[] lfv_DataIN = (object[])pDataIn;
+                object[] lFv_DataIN = (object[])pDataIn;
                 object[] lFv_DataOUT;
-                var result = com.LocalQuery(lfv_DataIN, out lFv_DataOUT, out pStError);
+                var result = com.LocalQuery(lFv_DataIN, out lFv_DataOUT, out pStError);
                 pDataOut = lFv_DataOUT;
                 return result;
             }
